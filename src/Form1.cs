@@ -18,7 +18,7 @@ namespace GenApkShell
         string[] res2 = new string[] { "Generate APK", "Package ID", "App Name", "WTPPT Embedded", "APP Icon(optional)", "App Icon (128x128) optional", "Browse" };
         string[] res3 = new string[] { "包名不可为空", "应用名不可为空", "WTPPT不可为空", "包名格式不正确", "图标（可选）", "图标（128x128 可选）", "浏览","wtppt路径中不可带有空格",
             "应用名或路径中不可带有特殊字符 (& | < > ^ % \")" };
-        string[] res4 = new string[] { "package name can not be blank", "App name can not be blank", "WTPPT can not be blank", "WTPPT Embedded", "APP Icon(optional)", "App Icon (128x128) optional", "Browse",
+        string[] res4 = new string[] { "package name can not be blank", "App name can not be blank", "WTPPT can not be blank", "package name format is incorrect", "APP Icon(optional)", "App Icon (128x128) optional", "Browse",
             "There were blanks in the path of wtppt, it will result error. Please reset the path.",
             "App name and paths can not contain special characters (& | < > ^ % \")" };
         string[] res_t;
