@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Drawing;
 using System.Diagnostics;
 using System.Globalization;
+using System.IO;
 
 namespace GenApkShell
 {
@@ -307,18 +308,18 @@ namespace GenApkShell
             string save_path = wtppt_fn.Text;
             // Takes the folder of the course file as the output folder, e.g. C:\c\a.wtppt gives
             // C:\c.
-            int lo = save_path.LastIndexOf("\\");
+            int lo = save_path.LastIndexOf(Path.DirectorySeparatorChar);
             save_path = save_path.Substring(0, lo);
 
-            // Arguments are joined with single spaces and only the icon path is quoted, so the
-            // course path must stay space-free (checked above). An empty icon still passes "" so
-            // the fifth argument keeps its position.
-            string parameter = "genapk\\packpackage.bat " + packageid.Text+" " + wtppt_fn.Text + " " + save_path + " " + package_name.Text + " "+"\"" + icon_fn.Text+"\"";
+            // Arguments are joined with single spaces and only the app name and the icon path are
+            // quoted, so the course path must stay space-free (checked above). An empty icon still
+            // passes "" so the fifth argument keeps its position.
+            string parameter = "genapk" + Path.DirectorySeparatorChar + "packpackage.bat " + packageid.Text+" " + wtppt_fn.Text + " " + save_path + " " + "\"" + package_name.Text + "\"" + " "+"\"" + icon_fn.Text+"\"";
             Process.Start("cmd", "/c " + parameter);
 
             // Shown right after the script starts, without waiting for it, so it reports the
             // intended path, not a finished file.
-            MessageBox.Show("Save APK to " + save_path + "\\" + package_name.Text + ".apk");
+            MessageBox.Show("Save APK to " + save_path + Path.DirectorySeparatorChar + package_name.Text + ".apk");
 
             // Ends this process at once; the cmd process started above is separate and keeps
             // running.
