@@ -10,11 +10,10 @@ namespace GenApkShell.Tests
 {
     public class PackPackageTests
     {
-        // Runs the command line that Form1's Generate APK button builds, from the exe's folder.
-        static void Pack(string id, string course, string folder, string name, string icon)
+        // Runs a program from the exe's folder and returns what it printed; it must succeed.
+        static string Run(string file, string arguments)
         {
-            string parameter = "genapk" + Path.DirectorySeparatorChar + "packpackage.bat " + id + " " + course + " " + folder + " \"" + name + "\" \"" + icon + "\"";
-            var start = new ProcessStartInfo("cmd", "/c " + parameter)
+            var start = new ProcessStartInfo(file, arguments)
             {
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory,
                 UseShellExecute = false,
@@ -26,18 +25,14 @@ namespace GenApkShell.Tests
                 string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
                 process.WaitForExit();
                 Assert.True(process.ExitCode == 0, output);
+                return output;
             }
         }
 
-        static string Badging(string apk)
+        // Runs the command line that Form1's Generate APK button builds.
+        static void Pack(string id, string course, string folder, string name, string icon)
         {
-            var start = new ProcessStartInfo("aapt", "dump badging \"" + apk + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            using (var process = Process.Start(start))
-            {
-                string output = process.StandardOutput.ReadToEnd();
-                process.WaitForExit();
-                return output;
-            }
+            Run("cmd", "/c genapk" + Path.DirectorySeparatorChar + "packpackage.bat " + id + " " + course + " " + folder + " \"" + name + "\" \"" + icon + "\"");
         }
 
         [Fact]
@@ -52,7 +47,7 @@ namespace GenApkShell.Tests
 
                 Pack("com.example.course1", course, folder, "My Course", "");
                 string apk = Path.Combine(folder, "My Course.apk");
-                string badging = Badging(apk);
+                string badging = Run("aapt", "dump badging \"" + apk + "\"");
                 Assert.Contains("package: name='com.example.course1'", badging);
                 Assert.Contains("application-label:'My Course'", badging);
                 using (var zip = ZipFile.OpenRead(apk))
