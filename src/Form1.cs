@@ -41,7 +41,9 @@ namespace GenApkShell
             InitializeComponent();
             if (args.Count()>0)
             {
-                wtppt = args[0];
+                // Made full before the working folder changes below, so that a bare file name
+                // still names the file in the folder the tool was started from.
+                wtppt = Path.GetFullPath(args[0]);
                 wtppt_fn.Text = wtppt;
             }
             // The script path is relative, so the working folder is set to the exe's folder even
@@ -334,6 +336,7 @@ namespace GenApkShell
             {
                 wtppt_fn.Text = dlg.FileName;
             }
+            dlg.Dispose();
 
         }
 
@@ -345,6 +348,7 @@ namespace GenApkShell
             {
                 icon_fn.Text = dlg.FileName;
             }
+            dlg.Dispose();
         }
     }
 }

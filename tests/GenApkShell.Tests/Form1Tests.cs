@@ -17,6 +17,12 @@ namespace GenApkShell.Tests
             {
                 Assert.Equal(course, form.Controls.Find("wtppt_fn", true)[0].Text);
             }
+            // A bare file name names the file in the folder the tool was started from.
+            System.Environment.CurrentDirectory = System.IO.Path.GetTempPath();
+            using (var form = new Form1(new[] { "course1.wtppt" }))
+            {
+                Assert.Equal(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "course1.wtppt"), form.Controls.Find("wtppt_fn", true)[0].Text);
+            }
         }
 
         [Fact]
