@@ -78,7 +78,7 @@ namespace GenApkShell
             this.label2 = new System.Windows.Forms.Label();
             this.icon_fn = new System.Windows.Forms.TextBox();
             this.label1 = new System.Windows.Forms.Label();
-            this.package_name = new System.Windows.Forms.TextBox();
+            this.app_name = new System.Windows.Forms.TextBox();
             this.wtppt_fn = new System.Windows.Forms.TextBox();
             this.label4 = new System.Windows.Forms.Label();
             this.wtppt_btn = new System.Windows.Forms.Button();
@@ -132,12 +132,12 @@ namespace GenApkShell
             this.label1.Size = new System.Drawing.Size(0, 12);
             this.label1.Text = res[2];
             // 
-            // package_name
+            // app_name
             // 
-            this.package_name.Location = new System.Drawing.Point(175, 67);
-            this.package_name.Name = "package_name";
-            this.package_name.Size = new System.Drawing.Size(158, 21);
-            this.package_name.TabIndex = 2;
+            this.app_name.Location = new System.Drawing.Point(175, 67);
+            this.app_name.Name = "app_name";
+            this.app_name.Size = new System.Drawing.Size(158, 21);
+            this.app_name.TabIndex = 2;
             // 
             // wtppt_fn
             // 
@@ -223,7 +223,7 @@ namespace GenApkShell
             this.Controls.Add(this.label7);
             this.Controls.Add(this.label6);
             this.Controls.Add(this.label1);
-            this.Controls.Add(this.package_name);
+            this.Controls.Add(this.app_name);
             this.MaximizeBox = false;
             this.MinimizeBox = false;
             this.Name = "Form1";
@@ -239,7 +239,7 @@ namespace GenApkShell
         private Label label2;
         private TextBox icon_fn;
         private Label label1;
-        private TextBox package_name;
+        private TextBox app_name;
         private TextBox wtppt_fn;
         private Label label4;
         private Button wtppt_btn;
@@ -281,7 +281,7 @@ namespace GenApkShell
                 MessageBox.Show(res_t[3]);
                 return;
             }
-            if (package_name.Text == "")
+            if (app_name.Text == "")
             {
                 MessageBox.Show(res_t[1]);
                 return;
@@ -300,7 +300,7 @@ namespace GenApkShell
 
             // These characters have meaning to cmd, so they are rejected before any field is
             // placed on the cmd command line.
-            if (package_name.Text.IndexOfAny(unsafe_chars) >= 0 || wtppt_fn.Text.IndexOfAny(unsafe_chars) >= 0 || icon_fn.Text.IndexOfAny(unsafe_chars) >= 0)
+            if (app_name.Text.IndexOfAny(unsafe_chars) >= 0 || wtppt_fn.Text.IndexOfAny(unsafe_chars) >= 0 || icon_fn.Text.IndexOfAny(unsafe_chars) >= 0)
             {
                 MessageBox.Show(res_t[8]);
                 return;
@@ -316,12 +316,12 @@ namespace GenApkShell
             // Arguments are joined with single spaces and only the app name and the icon path are
             // quoted, so the course path must stay space-free (checked above). An empty icon still
             // passes "" so the fifth argument keeps its position.
-            string parameter = "genapk" + Path.DirectorySeparatorChar + "packpackage.bat " + packageid.Text+" " + wtppt_fn.Text + " " + save_path + " " + "\"" + package_name.Text + "\"" + " "+"\"" + icon_fn.Text+"\"";
+            string parameter = "genapk" + Path.DirectorySeparatorChar + "packpackage.bat " + packageid.Text+" " + wtppt_fn.Text + " " + save_path + " " + "\"" + app_name.Text + "\"" + " "+"\"" + icon_fn.Text+"\"";
             Process.Start("cmd", "/c " + parameter);
 
             // Shown right after the script starts, without waiting for it, so it reports the
             // intended path, not a finished file.
-            MessageBox.Show("Save APK to " + save_path + Path.DirectorySeparatorChar + package_name.Text + ".apk");
+            MessageBox.Show("Save APK to " + save_path + Path.DirectorySeparatorChar + app_name.Text + ".apk");
 
             // Ends this process at once; the cmd process started above is separate and keeps
             // running.
