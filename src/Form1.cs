@@ -13,13 +13,13 @@ namespace GenApkShell
     public class Form1 : Form
     {
         /// <summary>
-        /// InitializeComponent reads labels by index, so res1 and res2 must keep the same order.
+        /// InitializeComponent reads labels by index, so labels_zh and labels_en must keep the same order.
         /// </summary>
-        string[] res1 = new string[] { "生成APK", "包名", "应用名", "WTPPT", "图标（可选）", "图标（128x128 可选）", "浏览" };
-        string[] res2 = new string[] { "Generate APK", "Package ID", "App Name", "WTPPT Embedded", "APP Icon(optional)", "App Icon (128x128) optional", "Browse" };
-        string[] res3 = new string[] { "包名不可为空", "应用名不可为空", "WTPPT不可为空", "包名格式不正确", "图标（可选）", "图标（128x128 可选）", "浏览","wtppt路径中不可带有空格",
+        string[] labels_zh = new string[] { "生成APK", "包名", "应用名", "WTPPT", "图标（可选）", "图标（128x128 可选）", "浏览" };
+        string[] labels_en = new string[] { "Generate APK", "Package ID", "App Name", "WTPPT Embedded", "APP Icon(optional)", "App Icon (128x128) optional", "Browse" };
+        string[] messages_zh = new string[] { "包名不可为空", "应用名不可为空", "WTPPT不可为空", "包名格式不正确", "图标（可选）", "图标（128x128 可选）", "浏览","wtppt路径中不可带有空格",
             "应用名或路径中不可带有特殊字符 (& | < > ^ % \")" };
-        string[] res4 = new string[] { "package name can not be blank", "App name can not be blank", "WTPPT can not be blank", "package name format is incorrect", "APP Icon(optional)", "App Icon (128x128) optional", "Browse",
+        string[] messages_en = new string[] { "package name can not be blank", "App name can not be blank", "WTPPT can not be blank", "package name format is incorrect", "APP Icon(optional)", "App Icon (128x128) optional", "Browse",
             "There were blanks in the path of wtppt, it will result error. Please reset the path.",
             "App name and paths can not contain special characters (& | < > ^ % \")" };
         string[] res_t;
@@ -28,14 +28,14 @@ namespace GenApkShell
 
         public Form1(string[] args)
         {
-            // The message index order must match between res3 and res4.
+            // The message index order must match between messages_zh and messages_en.
             if (CultureInfo.InstalledUICulture.Name.ToLower()== "zh-cn")
             {
-                res_t = res3;
+                res_t = messages_zh;
             }
             else
             {
-                res_t = res4;
+                res_t = messages_en;
             }
 
             InitializeComponent();
@@ -67,11 +67,11 @@ namespace GenApkShell
             string[] res;
             if(CultureInfo.InstalledUICulture.Name.ToLower()== "zh-cn")
             {
-                res = res1;
+                res = labels_zh;
             }
             else
             {
-                res = res2;
+                res = labels_en;
             }
             this.icon_btn = new System.Windows.Forms.Button();
             this.genapk_btn = new System.Windows.Forms.Button();
