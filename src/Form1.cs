@@ -310,8 +310,7 @@ namespace GenApkShell
             string save_path = wtppt_fn.Text;
             // Takes the folder of the course file as the output folder, e.g. C:\c\a.wtppt gives
             // C:\c.
-            int lo = save_path.LastIndexOf(Path.DirectorySeparatorChar);
-            save_path = save_path.Substring(0, lo);
+            save_path = save_path.Substring(0, save_path.LastIndexOf(Path.DirectorySeparatorChar));
 
             // Arguments are joined with single spaces and only the app name and the icon path are
             // quoted, so the course path must stay space-free (checked above). An empty icon still
